@@ -1,0 +1,805 @@
+using System;
+using GALMEZA.Vision.DB;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+
+namespace GALMEZA.Vision.DB.Migrations
+{
+    [DbContext(typeof(VisionDbContext))]
+    [Migration("20220114203844_AddedPositionInParameters")]
+    internal partial class AddedPositionInParameters : Microsoft.EntityFrameworkCore.Migrations.Migration
+    {
+        protected override void BuildTargetModel(ModelBuilder modelBuilder)
+        {
+            modelBuilder
+                .HasAnnotation("Relational:MaxIdentifierLength", 64)
+                .HasAnnotation("ProductVersion", "5.0.11");
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Camera", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<string>("Conn")
+                        .HasMaxLength(200)
+                        .HasColumnType("varchar(200)");
+
+                    b.Property<int?>("DefaultPresetId")
+                        .HasColumnName("Default_preset_id")
+                        .HasColumnType("int");
+
+                    b.Property<string>("Name")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("DefaultPresetId");
+
+                    b.ToTable("camera");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.CameraControl", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<double>("Aperture")
+                        .HasColumnType("double");
+
+                    b.Property<double>("Exposure")
+                        .HasColumnType("double");
+
+                    b.Property<bool>("FlipX")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<bool>("FlipY")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<double>("Gain")
+                        .HasColumnType("double");
+
+                    b.Property<double>("GainBlue")
+                        .HasColumnType("double");
+
+                    b.Property<double>("GainGreen")
+                        .HasColumnType("double");
+
+                    b.Property<double>("GainRed")
+                        .HasColumnType("double");
+
+                    b.Property<double>("Gamma")
+                        .HasColumnType("double");
+
+                    b.Property<string>("Name")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<double>("Shutter")
+                        .HasColumnType("double");
+
+                    b.Property<string>("Type")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("camera_control");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Color", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<byte>("Blue")
+                        .HasColumnType("tinyint unsigned");
+
+                    b.Property<byte>("Green")
+                        .HasColumnType("tinyint unsigned");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(45)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(45)");
+
+                    b.Property<byte>("Red")
+                        .HasColumnType("tinyint unsigned");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("color");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Coordinate", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<double?>("R1")
+                        .HasColumnType("double");
+
+                    b.Property<double?>("R2")
+                        .HasColumnType("double");
+
+                    b.Property<int>("SearchZoneId")
+                        .HasColumnName("Search_zone_id")
+                        .HasColumnType("int");
+
+                    b.Property<double?>("ThetaEnd")
+                        .HasColumnName("Theta_end")
+                        .HasColumnType("double");
+
+                    b.Property<double?>("ThetaStart")
+                        .HasColumnName("Theta_start")
+                        .HasColumnType("double");
+
+                    b.Property<double>("X")
+                        .HasColumnType("double");
+
+                    b.Property<double>("Y")
+                        .HasColumnType("double");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("SearchZoneId");
+
+                    b.ToTable("coordinate");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Preprocess", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<bool>("IsEnabled")
+                        .HasColumnName("Is_enabled")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<int>("Position")
+                        .HasColumnType("int");
+
+                    b.Property<int>("PreprocessMethodId")
+                        .HasColumnName("Preprocess_method_id")
+                        .HasColumnType("int");
+
+                    b.Property<int>("ProcessId")
+                        .HasColumnName("Process_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("PreprocessMethodId");
+
+                    b.HasIndex("ProcessId");
+
+                    b.ToTable("preprocess");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessMethod", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<int>("Type")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("preprocess_method");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessParamValue", b =>
+                {
+                    b.Property<int>("PreprocessId")
+                        .HasColumnName("Preprocess_id")
+                        .HasColumnType("int");
+
+                    b.Property<int>("PreprocessParameterId")
+                        .HasColumnName("Preprocess_parameter_id")
+                        .HasColumnType("int");
+
+                    b.Property<int?>("DataId")
+                        .HasColumnName("Color_id")
+                        .HasColumnType("int");
+
+                    b.Property<string>("Value")
+                        .IsRequired()
+                        .HasMaxLength(400)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(400)");
+
+                    b.HasKey("PreprocessId", "PreprocessParameterId");
+
+                    b.HasIndex("DataId");
+
+                    b.HasIndex("PreprocessParameterId");
+
+                    b.ToTable("preprocess_param_value");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessParameter", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<int>("DataType")
+                        .HasColumnName("Data_type")
+                        .HasColumnType("int");
+
+                    b.Property<string>("DefaultValue")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnName("Default_value")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<string>("EnumSource")
+                        .HasMaxLength(64)
+                        .HasColumnName("Enum_source")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<bool>("IsUserChangeable")
+                        .HasColumnName("Is_user_changeable")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<string>("MaxValue")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnName("Max_value")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<string>("MinValue")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnName("Min_value")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<byte>("Parity")
+                        .HasColumnType("tinyint unsigned");
+
+                    b.Property<int>("Position")
+                        .HasColumnName("Position")
+                        .HasColumnType("int");
+
+                    b.Property<int>("PreprocessMethodid")
+                        .HasColumnName("Preprocess_method_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("PreprocessMethodid");
+
+                    b.ToTable("preprocess_parameter");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessMethod", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<int>("Type")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.ToTable("process_method");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessParamValue", b =>
+                {
+                    b.Property<int>("VstepId")
+                        .HasColumnName("Vstep_id")
+                        .HasColumnType("int");
+
+                    b.Property<int>("ProcessParameterId")
+                        .HasColumnName("Process_parameter_id")
+                        .HasColumnType("int");
+
+                    b.Property<int?>("DataId")
+                        .HasColumnName("Color_id")
+                        .HasColumnType("int");
+
+                    b.Property<string>("Details")
+                        .HasMaxLength(400)
+                        .HasColumnType("varchar(400)");
+
+                    b.Property<bool>("IsEditable")
+                        .HasColumnName("Is_editable")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<string>("Value")
+                        .IsRequired()
+                        .HasMaxLength(400)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(400)");
+
+                    b.HasKey("VstepId", "ProcessParameterId");
+
+                    b.HasIndex("DataId");
+
+                    b.HasIndex("ProcessParameterId");
+
+                    b.ToTable("process_param_value");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessParameter", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<int>("DataType")
+                        .HasColumnName("Data_type")
+                        .HasColumnType("int");
+
+                    b.Property<string>("DefaultValue")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnName("Default_value")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<string>("EnumSource")
+                        .HasMaxLength(64)
+                        .HasColumnName("Enum_source")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<bool>("IsJudgement")
+                        .HasColumnName("Is_judgement")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<bool>("IsUserChangeable")
+                        .HasColumnName("Is_user_changeable")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<string>("MaxValue")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnName("Max_value")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<string>("MinValue")
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnName("Min_value")
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<byte>("Parity")
+                        .HasColumnType("tinyint unsigned");
+
+                    b.Property<int>("Position")
+                        .HasColumnName("Position")
+                        .HasColumnType("int");
+
+                    b.Property<int>("ProcessMethodId")
+                        .HasColumnName("Process_method_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ProcessMethodId");
+
+                    b.ToTable("process_parameter");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.SearchZone", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<bool>("IsEnabled")
+                        .HasColumnName("Is_enabled")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<int>("Position")
+                        .HasColumnType("int");
+
+                    b.Property<int>("ShapeType")
+                        .HasColumnName("Shape_type")
+                        .HasColumnType("int");
+
+                    b.Property<int>("VstepId")
+                        .HasColumnName("Vstep_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("VstepId");
+
+                    b.ToTable("search_zone");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vmodel", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<DateTime>("CreateDate")
+                        .HasColumnName("Create_date")
+                        .HasColumnType("datetime");
+
+                    b.Property<bool>("IsDeleted")
+                        .HasColumnName("Is_deleted")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<int?>("VmodelParentId")
+                        .HasColumnName("Vmodel_ref_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("VmodelParentId");
+
+                    b.ToTable("vmodel");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vprocess", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<int?>("CameraControlId")
+                        .HasColumnName("Camera_control_id")
+                        .HasColumnType("int");
+
+                    b.Property<int?>("CameraId")
+                        .HasColumnName("Camera_id")
+                        .HasColumnType("int");
+
+                    b.Property<bool>("CaptureEnabled")
+                        .HasColumnName("Capture_enabled")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<int>("Position")
+                        .HasColumnType("int");
+
+                    b.Property<int>("ProcessMethodId")
+                        .HasColumnName("Process_method_id")
+                        .HasColumnType("int");
+
+                    b.Property<int>("VmodelId")
+                        .HasColumnName("Vmodel_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("CameraControlId");
+
+                    b.HasIndex("CameraId");
+
+                    b.HasIndex("ProcessMethodId");
+
+                    b.HasIndex("VmodelId");
+
+                    b.ToTable("process");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vstep", b =>
+                {
+                    b.Property<int>("Id")
+                        .ValueGeneratedOnAdd()
+                        .HasColumnType("int");
+
+                    b.Property<bool>("IsDeleted")
+                        .HasColumnName("Is_deleted")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<bool>("IsFiducial")
+                        .HasColumnName("Is_fiducial")
+                        .HasColumnType("tinyint(1)");
+
+                    b.Property<string>("Name")
+                        .IsRequired()
+                        .HasMaxLength(64)
+                        .IsUnicode(false)
+                        .HasColumnType("varchar(64)");
+
+                    b.Property<int>("Position")
+                        .HasColumnType("int");
+
+                    b.Property<int>("ProcessId")
+                        .HasColumnName("Process_id")
+                        .HasColumnType("int");
+
+                    b.HasKey("Id");
+
+                    b.HasIndex("ProcessId");
+
+                    b.ToTable("vstep");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Camera", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.CameraControl", "DefaultPreset")
+                        .WithMany("DefaultPresetCameras")
+                        .HasForeignKey("DefaultPresetId")
+                        .OnDelete(DeleteBehavior.Cascade);
+
+                    b.Navigation("DefaultPreset");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Coordinate", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.SearchZone", "SearchZone")
+                        .WithMany("Coordinates")
+                        .HasForeignKey("SearchZoneId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("SearchZone");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Preprocess", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.PreprocessMethod", "PreprocessMethod")
+                        .WithMany("Preprocesses")
+                        .HasForeignKey("PreprocessMethodId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.HasOne("GALMEZA.Vision.DB.Vprocess", "Process")
+                        .WithMany("Preprocesses")
+                        .HasForeignKey("ProcessId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("PreprocessMethod");
+
+                    b.Navigation("Process");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessParamValue", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.Color", "Color")
+                        .WithMany("PreprocessParamValues")
+                        .HasForeignKey("DataId");
+
+                    b.HasOne("GALMEZA.Vision.DB.Preprocess", "Preprocess")
+                        .WithMany("PreprocessParamValues")
+                        .HasForeignKey("PreprocessId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.HasOne("GALMEZA.Vision.DB.PreprocessParameter", "PreprocessParameter")
+                        .WithMany("PreprocessParamValues")
+                        .HasForeignKey("PreprocessParameterId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("Color");
+
+                    b.Navigation("Preprocess");
+
+                    b.Navigation("PreprocessParameter");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessParameter", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.PreprocessMethod", "PreprocessMethod")
+                        .WithMany("PreprocessParameters")
+                        .HasForeignKey("PreprocessMethodid")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("PreprocessMethod");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessParamValue", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.Color", "Color")
+                        .WithMany("ProcessParamValues")
+                        .HasForeignKey("DataId");
+
+                    b.HasOne("GALMEZA.Vision.DB.ProcessParameter", "ProcessParameter")
+                        .WithMany("ProcessParamValues")
+                        .HasForeignKey("ProcessParameterId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.HasOne("GALMEZA.Vision.DB.Vstep", "Vstep")
+                        .WithMany("ProcessParamValues")
+                        .HasForeignKey("VstepId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("Color");
+
+                    b.Navigation("ProcessParameter");
+
+                    b.Navigation("Vstep");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessParameter", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.ProcessMethod", "ProcessMethod")
+                        .WithMany("ProcessParameters")
+                        .HasForeignKey("ProcessMethodId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("ProcessMethod");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.SearchZone", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.Vstep", "VStep")
+                        .WithMany("SearchZones")
+                        .HasForeignKey("VstepId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("VStep");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vmodel", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.Vmodel", "VmodelParent")
+                        .WithMany("VmodelChildren")
+                        .HasForeignKey("VmodelParentId");
+
+                    b.Navigation("VmodelParent");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vprocess", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.CameraControl", "CameraControl")
+                        .WithMany("Processes")
+                        .HasForeignKey("CameraControlId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.HasOne("GALMEZA.Vision.DB.Camera", "Camera")
+                        .WithMany("Processes")
+                        .HasForeignKey("CameraId")
+                        .OnDelete(DeleteBehavior.NoAction);
+
+                    b.HasOne("GALMEZA.Vision.DB.ProcessMethod", "ProcessMethod")
+                        .WithMany("Processes")
+                        .HasForeignKey("ProcessMethodId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.HasOne("GALMEZA.Vision.DB.Vmodel", "Vmodel")
+                        .WithMany("Processes")
+                        .HasForeignKey("VmodelId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("Camera");
+
+                    b.Navigation("CameraControl");
+
+                    b.Navigation("ProcessMethod");
+
+                    b.Navigation("Vmodel");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vstep", b =>
+                {
+                    b.HasOne("GALMEZA.Vision.DB.Vprocess", "Process")
+                        .WithMany("Vsteps")
+                        .HasForeignKey("ProcessId")
+                        .OnDelete(DeleteBehavior.NoAction)
+                        .IsRequired();
+
+                    b.Navigation("Process");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Camera", b =>
+                {
+                    b.Navigation("Processes");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.CameraControl", b =>
+                {
+                    b.Navigation("DefaultPresetCameras");
+
+                    b.Navigation("Processes");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Color", b =>
+                {
+                    b.Navigation("PreprocessParamValues");
+
+                    b.Navigation("ProcessParamValues");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Preprocess", b =>
+                {
+                    b.Navigation("PreprocessParamValues");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessMethod", b =>
+                {
+                    b.Navigation("Preprocesses");
+
+                    b.Navigation("PreprocessParameters");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.PreprocessParameter", b =>
+                {
+                    b.Navigation("PreprocessParamValues");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessMethod", b =>
+                {
+                    b.Navigation("Processes");
+
+                    b.Navigation("ProcessParameters");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.ProcessParameter", b =>
+                {
+                    b.Navigation("ProcessParamValues");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.SearchZone", b =>
+                {
+                    b.Navigation("Coordinates");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vmodel", b =>
+                {
+                    b.Navigation("Processes");
+
+                    b.Navigation("VmodelChildren");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vprocess", b =>
+                {
+                    b.Navigation("Preprocesses");
+
+                    b.Navigation("Vsteps");
+                });
+
+            modelBuilder.Entity("GALMEZA.Vision.DB.Vstep", b =>
+                {
+                    b.Navigation("ProcessParamValues");
+
+                    b.Navigation("SearchZones");
+                });
+#pragma warning restore 612, 618
+        }
+    }
+}
