@@ -49,6 +49,7 @@ public class VisionDbContext : CustomDbContextBase, IVDatabaseService
             typeof(ProcessGroup)
         ];
         RegisterIndexTypes(types);
+        Configuration = new DbConfigurationManager(this);
     }
 
     public virtual DbSet<CameraControl> CameraControls { get; set; }

@@ -1,5 +1,4 @@
 using GALMEZA.CommonModels;
-using GALMEZA.CommonModels.Enums;
 using GALMEZA.CommonModels.Extensions;
 using GALMEZA.CommonModels.Parameter;
 using GALMEZA.Databases.Models;
@@ -169,7 +168,7 @@ public class VDatabaseService : VisionDbContext
         if (cameraProperties == null)
             throw new ArgumentNullException(nameof(cameraProperties));
 
-        return this.CameraControls.FirstOrDefault(pr => pr.Equals(cameraProperties));
+        return this.CameraControls.AsEnumerable().FirstOrDefault(pr => pr.Equals(cameraProperties));
     }
 
     public void DeleteCameraControl(int cameraControlId)
@@ -633,7 +632,7 @@ public class VDatabaseService : VisionDbContext
                 IsJudgement = p.IsJudgement
             });
         }
-        var useFiducialSteps = processMethod.Type == ProcessType.FIDUCIAL_PROCESS;
+        var useFiducialSteps = processMethod.Type == ProcessType.FiducialAngledTemplateMatch;
 
         // load related processes on the process method (if any).
         this.Entry(processMethod).Collection(pm => pm.Processes).Query()
@@ -700,7 +699,7 @@ public class VDatabaseService : VisionDbContext
     /// </summary>
     private IEnumerable<Vstep> GetProcessSteps(ProcessMethod pMethod)
     {
-        if (pMethod.Type == ProcessType.FIDUCIAL_PROCESS)
+        if (pMethod.Type == ProcessType.FiducialAngledTemplateMatch)
             return this.Vsteps.Include(s => s.ProcessParamValues).Where(s => s.IsFiducial).ToList();
 
         return Entry(pMethod).Collection(pm => pm.Processes).Query()
@@ -947,6 +946,7 @@ public class VDatabaseService : VisionDbContext
             throw new ArgumentException($"Could not find a valid process method type for the step \"{newVstep.Name}\".");
         }
 
+        Entry(pMethodType).Collection(m => m.ProcessParameters).Load();
         foreach (var pParam in pMethodType.ProcessParameters)
         {
             this.AddProcessParamValue(newVstep, pParam);

@@ -8,7 +8,6 @@ namespace GALMEZA.Vision.DB
     using DB.Models.DB.Mapped;
     using System.Collections.ObjectModel;
     using Extensions;
-    using Helpers;
     using Interfaces;
     using MVVM;
     using System.Linq;

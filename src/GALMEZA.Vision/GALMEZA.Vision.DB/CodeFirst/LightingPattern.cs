@@ -7,7 +7,8 @@ namespace GALMEZA.Vision.DB
     [System.ComponentModel.DataAnnotations.Schema.Table("lighting_pattern")]
     public class LightingPattern :
         BindableBase,
-        IVisionLightingPattern
+        IVisionLightingPattern,
+        ICloneable
     {
         private int _id;
         private int? _address;

@@ -9,7 +9,8 @@ namespace GALMEZA.Vision.DB
     [System.ComponentModel.DataAnnotations.Schema.Table("preprocess")]
     public class Preprocess :
         BindableBase,
-        IVisionPropertyEditableObject
+        IVisionPropertyEditableObject,
+        System.ICloneable
     {
         private bool _isEnabled;
         private bool _isSelected;

@@ -30,11 +30,14 @@ namespace GALMEZA.Vision.DB
 
         MethodCount
     }
+}
 
+namespace GALMEZA.Vision.Models
+{
     /// <summary>
     /// This is a list of all available process methods.
     /// </summary>
-    public enum ProcessMethodType : byte
+    public enum ProcessType : byte
     {
         TemplateMatch = 0,
         GetBlobCount = 1,

@@ -58,7 +58,7 @@ namespace GALMEZA.Vision.DB
         /// This property is not mapped to the database, as it is not used in the database. It is used to store the explicit process type of the step.
         /// </summary>
         [NotMapped]
-        public ProcessType? ExplicitProcessType => IsFiducial ? ProcessType.Fiducial : null;
+        public ProcessType? ExplicitProcessType => IsFiducial ? ProcessType.FiducialAngledTemplateMatch : null;
 
 
         /// <summary>

@@ -1,6 +1,5 @@
 namespace GALMEZA.Vision.Core.ImageProcessing;
 
-using GALMEZA.Extensions.Core;
 using System.Runtime.CompilerServices;
 
 public enum DataOutsideRoiCondition
