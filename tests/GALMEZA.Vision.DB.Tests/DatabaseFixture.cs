@@ -1,4 +1,5 @@
 using GALMEZA.Vision.DB.Services;
+using Microsoft.EntityFrameworkCore;
 using Xunit;
 
 namespace GALMEZA.Vision.DB.Tests;
@@ -21,4 +22,59 @@ public class DatabaseFixture
     }
 
     public static string Unique(string prefix) => $"{prefix}_{Guid.NewGuid():N}"[..(prefix.Length + 9)];
+}
+
+/// <summary>
+/// What the service tests build their recipes from.
+/// </summary>
+public static class Recipes
+{
+    public static List<GALMEZA.CommonModels.Parameter.ParameterBase> Parameters(params string[] names) =>
+        names.Select((name, i) => new GALMEZA.CommonModels.Parameter.ParameterBase
+        {
+            Name = name,
+            DefaultValue = $"{10 + i}",
+            MinValue = "0",
+            MaxValue = "100",
+            Position = i,
+            DataType = DataType.Percentage,
+            Parity = GALMEZA.CommonModels.ParityType.Any,
+            IsUserChangeable = true,
+        }).ToList();
+
+    /// <summary>
+    /// A saved model with one process (default steps) of a new process method with parameters A and B.
+    /// </summary>
+    public static (int ModelId, int ProcessId, int MethodId) Create(string modelName = null, IEnumerable<PreprocessType> preprocesses = null)
+    {
+        using var db = new Services.VDatabaseService();
+        if (preprocesses != null)
+        {
+            foreach (var type in preprocesses)
+            {
+                PreprocessMethodOf(db, type);
+            }
+        }
+
+        var method = db.CreateProcessMethod(GALMEZA.Vision.Models.ProcessType.GetBlobCount, Parameters("A", "B"));
+        var model = db.CreateVModel(modelName ?? DatabaseFixture.Unique("model"), "recipe");
+        var process = db.CreateProcess("proc", model, new BaseProcessProperties(0, method.Id), true, preprocesses);
+        db.SaveChanges();
+        return (model.Id, process.Id, method.Id);
+    }
+
+    /// <summary>
+    /// The preprocess method of the type (created with a parameter "Level" if there is none yet), with its parameters.
+    /// </summary>
+    public static PreprocessMethod PreprocessMethodOf(Services.VDatabaseService db, PreprocessType type)
+    {
+        var method = db.PreprocessMethods.Include(m => m.PreprocessParameters).FirstOrDefault(m => m.Type == type);
+        if (method == null)
+        {
+            method = db.CreatePreprocessMethod(type, Parameters("Level"));
+            db.SaveChanges();
+        }
+
+        return method;
+    }
 }
