@@ -43,9 +43,9 @@ public static class Recipes
         }).ToList();
 
     /// <summary>
-    /// A saved model with one process (default steps) of a new process method with parameters A and B.
+    /// A saved model with one process (default steps) of the given process method, else a new one with parameters A and B.
     /// </summary>
-    public static (int ModelId, int ProcessId, int MethodId) Create(string modelName = null, IEnumerable<PreprocessType> preprocesses = null)
+    public static (int ModelId, int ProcessId, int MethodId) Create(string modelName = null, IEnumerable<PreprocessType> preprocesses = null, int? methodId = null)
     {
         using var db = new Services.VDatabaseService();
         if (preprocesses != null)
@@ -56,7 +56,7 @@ public static class Recipes
             }
         }
 
-        var method = db.CreateProcessMethod(GALMEZA.Vision.Models.ProcessType.GetBlobCount, Parameters("A", "B"));
+        var method = methodId.HasValue ? db.ProcessMethods.Find(methodId.Value) : db.CreateProcessMethod(GALMEZA.Vision.Models.ProcessType.GetBlobCount, Parameters("A", "B"));
         var model = db.CreateVModel(modelName ?? DatabaseFixture.Unique("model"), "recipe");
         var process = db.CreateProcess("proc", model, new BaseProcessProperties(0, method.Id), true, preprocesses);
         db.SaveChanges();
