@@ -40,7 +40,7 @@ public class DeviceServiceTests
     };
 
     [Fact]
-    public void Cameras_AreCreatedWithPresetAndCalibration_LoadedForAProcess_AndDeleted()
+    public async Task Cameras_AreCreatedWithPresetAndCalibration_LoadedForAProcess_AndDeleted()
     {
         var recipe = Recipes.Create();
         int cameraId, secondId, calibrationId;
@@ -79,7 +79,7 @@ public class DeviceServiceTests
             Assert.Null(db.Cameras.Find(secondId));
             Assert.Null(db.Calibrations.Find(calibrationId));
             var process = db.Processes.Find(recipe.ProcessId);
-            db.LoadCameraReferencesAsync(process).GetAwaiter().GetResult();
+            await db.LoadCameraReferencesAsync(process);
             Assert.Empty(process.Cameras);
             Assert.NotNull(process.CameraControl);
         }
@@ -145,7 +145,7 @@ public class DeviceServiceTests
     }
 
     [Fact]
-    public void Lighting_ControllersScenesAndPresets_AreLoadedForAProcess_AndTheProcessOutlivesThem()
+    public async Task Lighting_ControllersScenesAndPresets_AreLoadedForAProcess_AndTheProcessOutlivesThem()
     {
         var recipe = Recipes.Create();
         int controllerId, sceneId;
@@ -179,10 +179,10 @@ public class DeviceServiceTests
             db.LoadLightingSceneReferences(scene);
             Assert.Equal("10 20 30 40 50 60 70 80", scene.Presets.Single().Pattern);
             var process = db.Processes.Find(recipe.ProcessId);
-            db.LoadLightingReferencesAsync(process).GetAwaiter().GetResult();
+            await db.LoadLightingReferencesAsync(process);
 
             db.DeleteLightingController(process.LightingController);
-            Assert.True(db.DeleteItem(scene).GetAwaiter().GetResult());
+            Assert.True(await db.DeleteItem(scene));
             Assert.Null(process.LightingSceneId);
             db.SaveChanges();
         }
@@ -194,9 +194,9 @@ public class DeviceServiceTests
             Assert.Null(process.LightingSceneId);
             Assert.Null(db.LightingControllers.Find(controllerId));
             Assert.False(db.LightingPatterns.Any(p => p.LightingSceneId == sceneId));
-            db.LoadLightingReferencesAsync(process).GetAwaiter().GetResult();
+            await db.LoadLightingReferencesAsync(process);
             var scene = db.CreateLightingScene(DatabaseFixture.Unique("scene"));
-            db.LoadLightingSceneReferencesAsync(scene).GetAwaiter().GetResult();
+            await db.LoadLightingSceneReferencesAsync(scene);
             Assert.Empty(scene.Presets);
         }
     }

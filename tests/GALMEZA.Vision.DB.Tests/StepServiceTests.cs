@@ -113,7 +113,7 @@ public class StepServiceTests
     }
 
     [Fact]
-    public void LoadRunContent_LoadsPreprocessesValuesZonesAndTheFiducialStep()
+    public async Task LoadRunContent_LoadsPreprocessesValuesZonesAndTheFiducialStep()
     {
         var recipe = Recipes.Create(preprocesses: [PreprocessType.BCG]);
         using (var db = new VDatabaseService())
@@ -129,7 +129,7 @@ public class StepServiceTests
             using var db = new VDatabaseService();
             var process = db.Processes.Include(p => p.Vsteps).ThenInclude(s => s.SearchZones).Single(p => p.Id == recipe.ProcessId);
             var main = process.Vsteps.Single(s => !s.IsFiducial);
-            if (loadAsync) db.LoadRunContentAsync(main).GetAwaiter().GetResult(); else db.LoadRunContent(main);
+            if (loadAsync) await db.LoadRunContentAsync(main); else db.LoadRunContent(main);
 
             Assert.Single(process.Preprocesses.Single().PreprocessParamValues);
             Assert.Equal(2, main.ProcessParamValues.Count);
@@ -142,7 +142,7 @@ public class StepServiceTests
         {
             Assert.Throws<ArgumentNullException>(() => db.LoadRunContent(null));
             Assert.Throws<InvalidOperationException>(() => db.LoadRunContent(new Vstep("orphan", 0, 0)));
-            Assert.ThrowsAsync<InvalidOperationException>(() => db.LoadRunContentAsync(new Vstep("orphan", 0, 0))).GetAwaiter().GetResult();
+            await Assert.ThrowsAsync<InvalidOperationException>(() => db.LoadRunContentAsync(new Vstep("orphan", 0, 0)));
         }
     }
 
@@ -227,7 +227,7 @@ public class StepServiceTests
     }
 
     [Fact]
-    public void SaveChanges_WithAutoDetectOff_SavesTheNamedEntries_AndDeleteItemDeletesTheTypesItKnows()
+    public async Task SaveChanges_WithAutoDetectOff_SavesTheNamedEntries_AndDeleteItemDeletesTheTypesItKnows()
     {
         var recipe = Recipes.Create();
         var name = DatabaseFixture.Unique("color");
@@ -268,9 +268,11 @@ public class StepServiceTests
             };
             db.SaveChanges();
 
-            Assert.All(items, item => Assert.True(db.DeleteItem(item).GetAwaiter().GetResult()));
-            Assert.True(db.DeleteItem(model).GetAwaiter().GetResult());
-            Assert.False(db.DeleteItem(model.Processes.Single().Vsteps.First()).GetAwaiter().GetResult());
+            foreach (var item in items.Append(model))
+            {
+                Assert.True(await db.DeleteItem(item));
+            }
+            Assert.False(await db.DeleteItem(model.Processes.Single().Vsteps.First()));
             db.SaveChanges();
             Assert.All(items.Append(model), item => Assert.Equal(EntityState.Detached, db.Entry(item).State));
         }
