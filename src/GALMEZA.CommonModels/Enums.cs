@@ -10,13 +10,11 @@ namespace GALMEZA.CommonModels
     }
 
     /// <summary>
-    /// Which integer values a numeric parameter accepts.
+    /// Which integer values a numeric parameter accepts (the seeded rows store 0 and 3).
     /// </summary>
     public enum ParityType : byte
     {
         None = 0,
-        Odd = 1,
-        Even = 2,
         Any = 3,
     }
 }
