@@ -30,6 +30,19 @@ public class DatabaseTests
         Assert.Equal(20, counts.Count);
         Assert.Equal(1, db.ProcessMethods.Count(m => m.Type == ProcessType.FiducialAngledTemplateMatch));
         Assert.Equal(new[] { "Percentage", "Type" }, db.ProcessParameters.Select(p => p.Name).OrderBy(n => n));
+
+        // The first migration switches its session's autocommit off: no pooled connection may carry that on.
+        var services = Enumerable.Range(0, 4).Select(_ => new VDatabaseService()).ToList();
+        var names = services.Select(service =>
+        {
+            service.Database.OpenConnection();
+            var name = service.CreateColor(DatabaseFixture.Unique("color"), 1, 2, 3).Name;
+            service.SaveChanges();
+            return name;
+        }).ToList();
+        services.ForEach(service => service.Dispose());
+        using var reread = new VDatabaseService();
+        Assert.Equal(4, reread.Colors.Count(c => names.Contains(c.Name)));
     }
 
     [Fact]
