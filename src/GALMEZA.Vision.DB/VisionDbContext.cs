@@ -49,7 +49,7 @@ public class VisionDbContext : CustomDbContextBase, IVDatabaseService
             typeof(ProcessGroup)
         ];
         RegisterIndexTypes(types);
-        Configuration = new DbConfigurationManager(this);
+        Configuration = new DbConfigurationManager(this) { LazyLoadingEnabled = false };
     }
 
     public virtual DbSet<CameraControl> CameraControls { get; set; }

@@ -227,6 +227,29 @@ public class StepServiceTests
     }
 
     [Fact]
+    public void LazyLoadedDatabase_LoadsNavigationsOnAccess_AndAPlainServiceDoesNot()
+    {
+        var recipe = Recipes.Create();
+        using (var db = new VDatabaseService())
+        {
+            db.CreateSearchZone(new RectangleRoi(1, 2, 3, 4), db.Vsteps.First(s => s.ProcessId == recipe.ProcessId && !s.IsFiducial));
+            db.SaveChanges();
+        }
+
+        using (var db = VDatabaseService.GetLazyLoadedDatabase())
+        {
+            var steps = db.Vmodels.Find(recipe.ModelId).Processes.Single().Vsteps;
+            Assert.Equal(2, steps.Count);
+            Assert.Equal(2, steps.SelectMany(s => s.SearchZones).Single().Coordinates.Count);
+        }
+
+        using (var db = new VDatabaseService())
+        {
+            Assert.Empty(db.Vmodels.Find(recipe.ModelId).Processes);
+        }
+    }
+
+    [Fact]
     public async Task SaveChanges_WithAutoDetectOff_SavesTheNamedEntries_AndDeleteItemDeletesTheTypesItKnows()
     {
         var recipe = Recipes.Create();

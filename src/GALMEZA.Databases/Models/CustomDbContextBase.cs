@@ -70,7 +70,7 @@ namespace GALMEZA.Databases.Models
                 optionsBuilder.UseMySQL(GetConnectionString(ConnSettingName));
             }
 
-            optionsBuilder.AddInterceptors(Stubs.MariaDbMigrationLockInterceptor.Instance);
+            optionsBuilder.UseLazyLoadingProxies().AddInterceptors(Stubs.MariaDbMigrationLockInterceptor.Instance);
         }
 
         /// <summary>
