@@ -22,6 +22,14 @@ public class DatabaseTests
         Assert.Equal(31, VDatabaseService.GetPendingMigrationsCount());
         VDatabaseService.ApplyPendingMigrations();
         Assert.Equal(0, VDatabaseService.GetPendingMigrationsCount());
+        using (var context = new VisionDbContext())
+        {
+            context.Database.Migrate("20221021151241_ChangedDeleteBehaviorsInCameraProcessRelations");
+        }
+
+        Assert.Equal(2, VDatabaseService.GetPendingMigrationsCount());
+        VDatabaseService.ApplyPendingMigrations();
+        Assert.Equal(0, VDatabaseService.GetPendingMigrationsCount());
 
         using var db = new VDatabaseService();
         var counts = typeof(VisionDbContext).GetProperties()

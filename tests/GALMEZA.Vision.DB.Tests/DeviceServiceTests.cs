@@ -210,6 +210,7 @@ public class DeviceServiceTests
         Assert.Throws<ArgumentException>(() => db.CreateLightingController("ctrl", " ", LightingControlType.Ethernet, 1));
         Assert.Throws<ArgumentException>(() => db.CreateLightingController(null, "conn", LightingControlType.Ethernet, 1));
         Assert.Throws<ArgumentException>(() => db.CreateLightingScene(""));
+        Assert.Contains(nameof(LightingScene), Assert.Throws<ArgumentException>(() => db.CreateLightingScene(" ")).Message);
         Assert.Throws<ArgumentException>(() => db.CreateLightingPreset(" ", scene));
         Assert.Throws<ArgumentNullException>(() => db.CreateLightingPreset("1 2", null));
         Assert.Throws<ArgumentNullException>(() => db.DeleteLightingController(null));

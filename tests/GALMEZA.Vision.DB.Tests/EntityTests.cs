@@ -24,7 +24,7 @@ public class EntityTests
     private static Vprocess BuildProcess(out Vstep fiducial, out Vstep main)
     {
         var model = new Vmodel("model", "description", 7);
-        var process = new Vprocess("proc", model.Id, 0, 11) { Vmodel = model };
+        var process = new Vprocess("proc", model.Id, 0, 11) { Vmodel = model, CameraControlId = 4, LightingControllerId = 5, LightingSceneId = 6 };
         model.Processes.Add(process);
         var parameter = new ProcessParameter { Id = 3, Name = "Percentage", Position = 1 };
         fiducial = new Vstep("Fiducials", process.Id, 0, true, 21) { Process = process };
@@ -59,6 +59,7 @@ public class EntityTests
         Assert.NotSame(main.ProcessParamValues.Single().ProcessParameter, copy.ProcessParamValues.Single().ProcessParameter);
         Assert.Equal("Threshold", copy.Process.Preprocesses.Single().PreprocessParamValues.Single().PreprocessParameter.Name);
         Assert.Equal((7, "model"), (copy.Process.Vmodel.Id, copy.Process.Vmodel.Name));
+        Assert.Equal((4, 5, 6), (copy.PresetId, copy.LightingControllerId, copy.LightingSceneId));
         Assert.NotSame(main.SearchZones.Single().Coordinates.Single(), copy.SearchZones.Single().Coordinates.Single());
 
         copy.SetPassedState(true);
@@ -208,6 +209,10 @@ public class EntityTests
     public void Clone_CopiesARecipeDeeply()
     {
         var process = BuildProcess(out _, out _);
+        var parent = new Vmodel("parent", null, 2);
+        process.Vmodel.VmodelParentId = parent.Id;
+        process.Vmodel.VmodelParent = parent;
+        parent.VmodelChildren.Add(process.Vmodel);
         var scene = new LightingScene("scene", 3);
         scene.Presets.Add(new LightingPattern("1 2 3 4 5 6 7 8", scene.Id, 1, 9));
 
@@ -215,6 +220,9 @@ public class EntityTests
         var sceneCopy = (LightingScene)scene.Clone();
 
         var processCopy = modelCopy.Processes.Single();
+        Assert.Equal(parent.Id, modelCopy.VmodelParentId);
+        Assert.Empty(modelCopy.ProcessGroups);
+        Assert.Empty(sceneCopy.Processes);
         Assert.NotSame(process, processCopy);
         Assert.Equal(process.Vsteps.Count, processCopy.Vsteps.Count);
         Assert.DoesNotContain(processCopy.Vsteps, s => process.Vsteps.Contains(s));

@@ -93,7 +93,7 @@ public class RecipeServiceTests
         var recipe = Recipes.Create(preprocesses: [PreprocessType.GrayScale]);
         Furnish(recipe.ProcessId);
         var copyName = DatabaseFixture.Unique("copy");
-        int copyId;
+        int copyId, freshCopyId;
         using (var db = new VDatabaseService())
         {
             var original = db.LoadVModel(recipe.ModelId);
@@ -103,6 +103,13 @@ public class RecipeServiceTests
             Assert.Same(original.Processes.Single(), copy.Processes.Single().ImageReference);
             db.SaveChanges();
             copyId = copy.Id;
+        }
+
+        using (var db = new VDatabaseService())
+        {
+            var freshCopy = db.DuplicateModel(recipe.ModelId, DatabaseFixture.Unique("copy"));
+            db.SaveChanges();
+            freshCopyId = freshCopy.Id;
         }
 
         using (var db = new VDatabaseService())
@@ -120,6 +127,7 @@ public class RecipeServiceTests
             Assert.Equal(process.Cameras.Single().Id, original.Processes.Single().Cameras.Single().Id);
             var coordinates = main.SearchZones.Single().Coordinates.OrderBy(c => c.Position).Select(c => (c.X, c.Y));
             Assert.Equal(new[] { (5d, 6d), (15d, 26d) }, coordinates);
+            Assert.Equal("77", db.LoadVModel(freshCopyId).Processes.Single().Vsteps.Single(s => !s.IsFiducial).ProcessParamValues.Single(v => v.ProcessParameter.Name == "A").Value);
             Assert.Throws<ArgumentNullException>(() => db.DuplicateModel(int.MaxValue, "name"));
             Assert.Throws<ArgumentException>(() => db.DuplicateModel(copy, " "));
         }
@@ -174,10 +182,13 @@ public class RecipeServiceTests
     {
         var first = Recipes.Create(preprocesses: [PreprocessType.ExtractPlane]);
         var second = Recipes.Create();
+        Color color;
         using (var db = new VDatabaseService())
         {
             var source = db.LoadVModel(first.ModelId).Processes.Single();
+            color = db.CreateColor(DatabaseFixture.Unique("color"), 1, 2, 3);
             source.Preprocesses.Single().PreprocessParamValues.Single().Value = "3";
+            source.Preprocesses.Single().PreprocessParamValues.Single().SelectedEnumValue = new GALMEZA.MVVM.ObjectWrapperModel { Context = color };
             source.Preprocesses.Single().IsEnabled = false;
             var target = db.LoadVModel(second.ModelId).Processes.Single();
             db.CopyProcessPreprocessing(target, source);
@@ -187,7 +198,7 @@ public class RecipeServiceTests
         using (var db = new VDatabaseService())
         {
             var copied = db.Preprocesses.Include(p => p.PreprocessParamValues).Single(p => p.ProcessId == second.ProcessId);
-            Assert.Equal(("3", false), (copied.PreprocessParamValues.Single().Value, copied.IsEnabled));
+            Assert.Equal(("3", color.Id, false), (copied.PreprocessParamValues.Single().Value, copied.PreprocessParamValues.Single().DataId, copied.IsEnabled));
 
             var model = db.LoadVModel(first.ModelId);
             db.DeleteProcess(first.ProcessId);

@@ -16,9 +16,11 @@ public class StepServiceTests
     {
         var recipe = Recipes.Create();
         int copyId;
+        Color color;
         using (var db = new VDatabaseService())
         {
             var process = db.LoadVModel(recipe.ModelId).Processes.Single();
+            color = db.CreateColor(DatabaseFixture.Unique("color"), 1, 2, 3);
             var level = Recipes.PreprocessMethodOf(db, PreprocessType.Morphological).PreprocessParameters.Single(p => p.Name == "Level");
             var first = db.CreatePreprocess(recipe.ProcessId, 0, PreprocessType.Morphological, false);
             db.CreatePreprocess(process, 1, PreprocessType.Morphological, false);
@@ -28,6 +30,7 @@ public class StepServiceTests
             db.PreprocessParamValues.Remove(value);
             Assert.Equal("10", db.AddPreprocessParamValue(first, level).Value);
             first.PreprocessParamValues.Single(v => v.PreprocessParameterId == level.Id).Value = "9";
+            first.PreprocessParamValues.Single(v => v.PreprocessParameterId == level.Id).SelectedEnumValue = new GALMEZA.MVVM.ObjectWrapperModel { Context = color };
             first.IsEnabled = false;
             var copy = db.CopyPreprocess(first, 2);
             Assert.Throws<ArgumentNullException>(() => db.AddPreprocessParamValue(null, level));
@@ -46,7 +49,8 @@ public class StepServiceTests
             var preprocesses = db.Preprocesses.Include(p => p.PreprocessParamValues).ThenInclude(v => v.PreprocessParameter).Where(p => p.ProcessId == recipe.ProcessId).ToList();
             Assert.Equal(new[] { (false, 0), (false, 1), (true, 0) }, preprocesses.OrderBy(p => p.IsFiducial).ThenBy(p => p.Position).Select(p => (p.IsFiducial, p.Position)));
             var copy = preprocesses.Single(p => p.Id == copyId);
-            Assert.Equal((1, false, "9"), (copy.Position, copy.IsEnabled, copy.PreprocessParamValues.Single(v => v.PreprocessParameter.Name == "Level").Value));
+            var copiedValue = copy.PreprocessParamValues.Single(v => v.PreprocessParameter.Name == "Level");
+            Assert.Equal((1, false, "9", color.Id), (copy.Position, copy.IsEnabled, copiedValue.Value, copiedValue.DataId));
             Assert.Throws<ArgumentNullException>(() => db.DeletePreprocess(null));
         }
     }
@@ -61,7 +65,7 @@ public class StepServiceTests
         {
             var process = db.LoadVModel(source.ModelId).Processes.Single();
             var main = process.Vsteps.Single(s => !s.IsFiducial);
-            db.CreateSearchZone(new RectangleRoi(1, 2, 3, 4), main);
+            db.CreateSearchZone(new RectangleRoi(1, 2, 3, 4), main).IsEnabled = false;
             main.ProcessParamValues.Single(v => v.ProcessParameter.Name == "B").Value = "55";
             var extra = db.CreateVStep("Extra", source.ProcessId, new VstepCreationOptions(2));
             Assert.Equal(new[] { "10", "11" }, extra.ProcessParamValues.Select(v => v.Value).OrderBy(v => v));
@@ -69,6 +73,8 @@ public class StepServiceTests
             db.CopySearchZones(extra, main, true);
             db.SaveChanges();
             extraId = extra.Id;
+            db.CopyStepProcessParamValues(extra, main, true);
+            db.SaveChanges();
             Assert.Equal("Extra_1", db.CreateVStep("Extra", process, new VstepCreationOptions(3), new DbNameAddConditions(false, true)).Name);
         }
 
@@ -94,6 +100,7 @@ public class StepServiceTests
             {
                 Assert.Equal("55", steps[name].ProcessParamValues.Single(v => v.ProcessParameter.Name == "B").Value);
                 Assert.Equal(new[] { (1d, 2d), (4d, 6d) }, steps[name].SearchZones.Single().Coordinates.OrderBy(c => c.Position).Select(c => (c.X, c.Y)));
+                Assert.False(steps[name].SearchZones.Single().IsEnabled);
             }
 
             db.DeleteVStep(extraId);
@@ -187,16 +194,16 @@ public class StepServiceTests
             var fourth = db.CreateSearchZone(new RectangleRoi(2, 2, 2, 2), main);
             Assert.Equal(new[] { 0, 1, 2, 3 }, new[] { first, second, third, fourth }.Select(z => z.Position));
 
-            var added = db.CreateCoordinates(new RectangleRoi(10, 10, 1, 1), third).ToList();
+            var added = db.CreateCoordinates(new RectangleRoi(10, 10, 1, 1), third);
             db.CopyCoordinates(fourth, second, true);
             db.DeleteCoordinate(third.Coordinates.Single(c => c.X == 1));
             db.DeleteCoordinates(fourth.Coordinates.Where(c => c.X < 7).ToList());
             db.SaveChanges();
 
-            Assert.Equal(2, added.Count);
             db.DeleteSearchZone(first);
             db.DeleteSearchZones(new[] { db.SearchZones.Find(int.MaxValue) });
             db.SaveChanges();
+            Assert.Equal(2, added.Count());
         }
 
         using (var db = new VDatabaseService())
@@ -217,6 +224,9 @@ public class StepServiceTests
         using (var db = new VDatabaseService())
         {
             Assert.Equal(ShapeType.Point, db.SearchZones.Single(z => z.VstepId == stepId).ShapeType);
+            db.DeleteSearchZones(db.LoadVModel(recipe.ModelId).Processes.Single().Vsteps.Single(s => s.Id == stepId).SearchZones);
+            db.SaveChanges();
+            Assert.False(db.SearchZones.Any(z => z.VstepId == stepId));
             Assert.Throws<ArgumentNullException>(() => db.CreateSearchZone([], ShapeType.Point, int.MaxValue));
             Assert.Throws<ArgumentNullException>(() => db.CreateCoordinates<RectangleRoi>(null, new SearchZone()));
             Assert.Throws<ArgumentNullException>(() => db.CreateCoordinates((IEnumerable<Coordinate>)null, new SearchZone()).ToList());

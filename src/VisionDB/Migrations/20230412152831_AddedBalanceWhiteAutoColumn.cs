@@ -20,6 +20,9 @@ public class AddedBalanceWhiteAutoColumn : Migration {
     }
 
     protected override void Down(MigrationBuilder migrationBuilder) {
+        migrationBuilder.DropColumn(
+            name: "BalanceWhiteAuto",
+            table: "camera_control");
     }
 
     protected override void BuildTargetModel(ModelBuilder modelBuilder) {

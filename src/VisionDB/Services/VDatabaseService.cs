@@ -269,7 +269,7 @@ public class VDatabaseService : VisionDbContext
         {
             throw new ArgumentException($"'{nameof(name)}' cannot be null or empty.", nameof(name));
         }
-        ValidateNameStringContent<LightingController>(name);
+        ValidateNameStringContent<LightingScene>(name);
 
         var newScene = new LightingScene(name, GetIndexValue<LightingScene>());
         conditions ??= DbNameAddConditions.DefaultConditions;
@@ -505,6 +505,7 @@ public class VDatabaseService : VisionDbContext
                     if(ppvDst != null)
                     {
                         ppvDst.Value = ppv.Value;
+                        ppvDst.DataId = ppv.DataId;
                     }
                 }
             }
@@ -722,6 +723,7 @@ public class VDatabaseService : VisionDbContext
                 if (ppvDst != null)
                 {
                     ppvDst.Value = ppv.Value;
+                    ppvDst.DataId = ppv.DataId;
                 }
             }
         }
@@ -1133,7 +1135,7 @@ public class VDatabaseService : VisionDbContext
         if (srcStep == null) { throw new ArgumentNullException(nameof(srcStep)); }
         foreach (var szone in srcStep.SearchZones)
         {
-            var newZone = new SearchZone(dstStep.Id, szone.ShapeType, szone.Position, GetIndexValue<SearchZone>());
+            var newZone = new SearchZone(dstStep.Id, szone.ShapeType, szone.Position, GetIndexValue<SearchZone>()) { IsEnabled = szone.IsEnabled };
             this.CopyCoordinates(newZone, szone, addToDbContext);
             dstStep.SearchZones.Add(newZone);
             if (addToDbContext)
@@ -1161,7 +1163,7 @@ public class VDatabaseService : VisionDbContext
                 newVal.SelectedEnumValue = ppv.SelectedEnumValue;
             }
 
-            if (addToDbContext && newVal != null)
+            if (addToDbContext && newVal != null && Entry(newVal).State == EntityState.Detached)
             {
                 this.ProcessParamValues.Add(newVal);
             }
@@ -1298,7 +1300,7 @@ public class VDatabaseService : VisionDbContext
 
     public void DeleteSearchZones(IEnumerable<SearchZone> searchZones)
     {
-        foreach (var zone in searchZones)
+        foreach (var zone in searchZones.ToList())
         {
             this.DeleteSearchZone(zone);
         }
@@ -1333,10 +1335,7 @@ public class VDatabaseService : VisionDbContext
             throw new ArgumentNullException(nameof(coords));
         }
 
-        foreach (var coord in coords)
-        {
-            yield return this.CreateCoordinate(coord, searchZone, conditions);
-        }
+        return coords.Select(coord => this.CreateCoordinate(coord, searchZone, conditions)).ToList();
     }
 
     public Coordinate CreateCoordinate(Coordinate newCoord, SearchZone searchZone, DbAddConditions conditions = null)
@@ -1517,7 +1516,7 @@ public class VDatabaseService : VisionDbContext
 
     public Vmodel DuplicateModel(int modelID, string newModelName, bool assignCopyReference = true)
     {
-        return DuplicateModel(Vmodels.Find(modelID), newModelName, assignCopyReference);
+        return DuplicateModel(Vmodels.Find(modelID) is null ? null : LoadVModel(modelID), newModelName, assignCopyReference);
     }
 
     public Vmodel DuplicateModel(Vmodel modelToDuplicate, string newModelName, bool assignCopyReference = true)

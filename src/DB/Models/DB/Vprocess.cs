@@ -274,6 +274,8 @@ namespace GALMEZA.Vision.DB
             VmodelId = basedOn.VmodelId;
             CameraControlId = basedOn.CameraControlId;
             CameraControl = basedOn.CameraControl.GetCopyOrDefault();
+            LightingControllerId = basedOn.LightingControllerId;
+            LightingSceneId = basedOn.LightingSceneId;
             ProcessMethodId = basedOn.ProcessMethodId;
             ProcessMethod = basedOn.ProcessMethod.GetCopyOrDefault();
             Cameras = new ObservableCollection<Camera>( basedOn.Cameras.GetCopy() );

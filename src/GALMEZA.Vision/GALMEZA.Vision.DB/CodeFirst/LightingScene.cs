@@ -38,7 +38,7 @@ namespace GALMEZA.Vision.DB
             Name = name;
         }
 
-        public LightingScene(LightingScene basedOn)
+        public LightingScene(LightingScene basedOn) : this()
         {
             Id = basedOn.Id;
             Name = basedOn.Name;

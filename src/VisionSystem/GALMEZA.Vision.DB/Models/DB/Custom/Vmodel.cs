@@ -30,6 +30,7 @@ namespace GALMEZA.Vision.DB
         }
 
         public Vmodel(Vmodel basedOn)
+            : this()
         {
             Id = basedOn.Id;
             Name = basedOn.Name;
@@ -39,7 +40,7 @@ namespace GALMEZA.Vision.DB
             
             Processes = basedOn.Processes.GetCopy().ToList();
 
-            VmodelParent = basedOn.VmodelParent.GetCopyOrDefault();
+            VmodelParentId = basedOn.VmodelParentId;
             VmodelChildren = basedOn.VmodelChildren.GetCopy().ToList();
         }
 
