@@ -647,8 +647,7 @@ public class VDatabaseService : VisionDbContext
         else
         {
             // handle it as fiducial process so only create parameter values for fiducial steps.
-            var stepList = Vsteps.Where(s => s.IsFiducial).ToList();
-            steps = stepList;
+            steps = Vsteps.Where(s => s.IsFiducial).ToList();
         }
         foreach (var vstep in steps)
         {
@@ -796,10 +795,7 @@ public class VDatabaseService : VisionDbContext
         var proc = preproc.Process;
 
         // remove the preprocess from the owner process.
-        if (preproc != null)
-        {
-            proc.Preprocesses.Remove(preproc);
-        }
+        proc.Preprocesses.Remove(preproc);
 
         // remove associated preproc param values from DBset.
         if (preproc.PreprocessParamValues != null && preproc.PreprocessParamValues.Count > 0)
@@ -942,7 +938,7 @@ public class VDatabaseService : VisionDbContext
             Vsteps.Local.Where(s=>s.ProcessId == process.Id).SetValidName(newVstep);
         }
 
-        var pMethodType = newVstep.ExplicitProcessType.HasValue ? ProcessMethods.FirstOrDefault(prM => prM.Type == newVstep.ExplicitProcessType) : process.Process.ProcessMethod;
+        var pMethodType = newVstep.ExplicitProcessType.HasValue ? ProcessMethods.FirstOrDefault(prM => prM.Type == newVstep.ExplicitProcessType) : process.ProcessMethod;
         if (pMethodType == null)
         {
             throw new ArgumentException($"Could not find a valid process method type for the step \"{newVstep.Name}\".");
@@ -1284,7 +1280,7 @@ public class VDatabaseService : VisionDbContext
         if (deleteableSearchZone.VStep != null)
         {
             deleteableSearchZone.VStep.SearchZones.Remove(deleteableSearchZone);
-            var orderedZones = deleteableSearchZone.VStep.SearchZones.OrderBy(x => x.Position).ToList<SearchZone>();
+            var orderedZones = deleteableSearchZone.VStep.SearchZones.OrderBy(x => x.Position).ToList();
 
             //Renumber the search zones, so that they remain consecutive.
             int pos = 0;
@@ -1457,7 +1453,6 @@ public class VDatabaseService : VisionDbContext
             .Include(proc => proc.Vsteps).ThenInclude(vstep => vstep.ProcessParamValues)
             .Include(proc => proc.Vsteps).ThenInclude(vstep => vstep.SearchZones).ThenInclude(szone => szone.Coordinates)
             .Include(proc => proc.Preprocesses).ThenInclude(preproc => preproc.PreprocessParamValues)
-            .Include(proc => proc.Preprocesses).ThenInclude(preproc => preproc.PreprocessParamValues)
             .Include(proc => proc.Cameras)
             .Include(p => p.CameraControl)
             .Load();
@@ -1568,7 +1563,7 @@ public class VDatabaseService : VisionDbContext
         catch (Exception ex)
         {
             throw new Exception("An error occurred duplicating model", ex);
-        };
+        }
     }
 
     private void HardDeleteModel(Vmodel deleteableModel)
@@ -1628,9 +1623,8 @@ public class VDatabaseService : VisionDbContext
     {
         using (var context = GenerateContextFromOptions())
         {
-            if (context == null) { return 0; }
             var migrations = context.Database.GetPendingMigrations();
-            return migrations?.Count() ?? 0;
+            return migrations.Count();
         }
     }
 

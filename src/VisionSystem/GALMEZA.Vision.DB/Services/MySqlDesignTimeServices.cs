@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore.Design;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
-using MySqlX.XDevAPI;
 using MySql.EntityFrameworkCore.Extensions;
 
 namespace GALMEZA.Vision.DB.Services;
