@@ -414,7 +414,7 @@ public class VDatabaseService : VisionDbContext
             LightingSceneId = properties.LightingSceneId,
             GroupId = properties.GroupId
         };
-        var procCameraIds = new List<Camera>();
+        var procCameras = new List<Camera>();
         if(properties.CameraIds != null && properties.CameraIds.Any())
         {
             foreach(var camId in properties.CameraIds)
@@ -425,10 +425,10 @@ public class VDatabaseService : VisionDbContext
                     Log.Error("Could not assign camera with id {Id} to new process.", camId);
                     continue;
                 }
-                procCameraIds.Add(cam);
+                procCameras.Add(cam);
             }
         }
-        newProcess.Cameras = [.. procCameraIds];
+        newProcess.Cameras = [.. procCameras];
         conditions ??= DbNameAddConditions.DefaultConditions;
         if (conditions.ValidateName)
         {
@@ -672,26 +672,26 @@ public class VDatabaseService : VisionDbContext
 
     public bool EnsureProcessParamValues(ProcessMethod pMethod, List<ProcessParameter> paramsToUpload)
     {
-        var stepAdded = false;
+        var valueAdded = false;
         var procSteps = GetProcessSteps(pMethod);
         if (!procSteps.Any())
         {
             return false;
         }
-        var vsteps = procSteps.SelectMany(s=>s.ProcessParamValues).ToDictionary(k => (k.VstepId, k.ProcessParameterId));
+        var existingValues = procSteps.SelectMany(s=>s.ProcessParamValues).ToDictionary(k => (k.VstepId, k.ProcessParameterId));
         foreach (var vstep in procSteps)
         {
             foreach (var pParam in paramsToUpload)
             {
-                if (!vsteps.ContainsKey((vstep.Id, pParam.Id)))
+                if (!existingValues.ContainsKey((vstep.Id, pParam.Id)))
                 {
                     this.AddProcessParamValue(vstep, pParam);
-                    stepAdded = true;
+                    valueAdded = true;
                 }
             }
         }
 
-        return stepAdded;
+        return valueAdded;
     }
 
     /// <summary>
@@ -816,12 +816,12 @@ public class VDatabaseService : VisionDbContext
         }
     }
 
-    public PreprocessMethod CreatePreprocessMethod(PreprocessType preProcessMethod, List<ParameterBase> parameters = null, DbAddConditions conditions = null)
+    public PreprocessMethod CreatePreprocessMethod(PreprocessType methodType, List<ParameterBase> parameters = null, DbAddConditions conditions = null)
     {
         // validate the preprocess method.
-        ValidateNameStringContent<PreprocessMethod>(Enum.GetName(typeof(PreprocessType), preProcessMethod));
+        ValidateNameStringContent<PreprocessMethod>(Enum.GetName(typeof(PreprocessType), methodType));
 
-        var newPPM = new PreprocessMethod(preProcessMethod, GetIndexValue<PreprocessMethod>());
+        var newPPM = new PreprocessMethod(methodType, GetIndexValue<PreprocessMethod>());
 
         conditions ??= DbAddConditions.DefaultConditions;
         if (conditions.AddToDbContext)

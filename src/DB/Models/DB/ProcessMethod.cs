@@ -44,10 +44,10 @@ namespace GALMEZA.Vision.DB
 
         #endregion
 
-        public ProcessMethod( ProcessType dataType, int newProcessTypeIdx = -1 ) : this()
+        public ProcessMethod( ProcessType methodType, int newProcessTypeIdx = -1 ) : this()
         {
             Id = newProcessTypeIdx;
-            Type = dataType;
+            Type = methodType;
         }
 
         public ProcessMethod( ProcessMethod basedOn )

@@ -18,5 +18,5 @@ public interface IVisionPropertyEditableObject
 
     bool AddCamera(Camera newCamera);
 
-    bool RemoveCamera(Camera newCamera);
+    bool RemoveCamera(Camera cameraToDelete);
 }

@@ -27,7 +27,7 @@ namespace GALMEZA.Vision.DB
         {
         }
 
-        public BaseProcessProperties(int position, int processTypeId, int? cameraControlId = null, IEnumerable<int> cameraIds = null, int? lightingControllerId = null, 
+        public BaseProcessProperties(int position, int processMethodId, int? cameraControlId = null, IEnumerable<int> cameraIds = null, int? lightingControllerId = null, 
             int? lightingSceneId = null, int? groupId = null)
         {
             ValidatePosition(position);
@@ -36,7 +36,7 @@ namespace GALMEZA.Vision.DB
             
             Position = position;
             CameraIds = cameraIds ?? Enumerable.Empty<int>();
-            ProcessMethodId = processTypeId;
+            ProcessMethodId = processMethodId;
             CameraControlId = cameraControlId;
             LightingControllerId = lightingControllerId;
             LightingSceneId = lightingSceneId;
@@ -47,15 +47,15 @@ namespace GALMEZA.Vision.DB
         /// Used for image preprocesses that only call preprocessing methods
         /// </summary>
         /// <param name="position"> Hierarchical tree position. </param>
-        /// <param name="processTypeId"> Desired, vision process method id. </param>
-        public BaseProcessProperties(int position, int processTypeId, string path)
+        /// <param name="processMethodId"> Desired, vision process method id. </param>
+        public BaseProcessProperties(int position, int processMethodId, string path)
         {
             ValidatePosition(position);
 
             IsCaptureEnabled = false;
             Path = path;
             Position = position;
-            ProcessMethodId = processTypeId;
+            ProcessMethodId = processMethodId;
         }
 
         private static void ValidatePosition(int position)
